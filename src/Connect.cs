@@ -5,10 +5,6 @@ using System.Windows.Forms;
 
 namespace Robo08Test
 {
-	//  Delegate
-	public delegate void PortIdxEventHandler (bool bRestrict, int portType, int idx, string[] txports);
-
-
 	/// <summary>
 	/// The dialog for choosing available COM ports
 	/// </summary>
@@ -42,14 +38,15 @@ namespace Robo08Test
 		{
 			InitializeComponent ();
 
+			cbxRestrict.Checked = bRestrict;
 			PortNames = pnames;
 			SelectedPortIdx = portIdx;
-			cbxRestrict.Checked = bRestrict;
 			// The radio buttons are set before the CheckedChanged handler is attached, so building
 			// the dialog does not trigger a port rescan.
 			rbtnUSB.Checked = (portType == 0) ? true : false;
 			rbtnBt.Checked = (portType == 1) ? true : false;
-			// show dialog
+			// show dialog; a restriction switched off above has listed its own scan already
+			cbBoxPorts.Items.Clear();
 			ShowPorts ();
 
 			// test

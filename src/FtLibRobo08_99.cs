@@ -168,6 +168,22 @@ namespace Robo08Test
         public UInt16 Signal;     // uint16_t Signal
     }
     /// <summary>
+    /// The status of all BT_CNT_MAX (8) channels, as the transfer area holds it.
+    /// </summary>
+    public struct BtAllStatus
+    {
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
+        public BtTAStatus[] status;
+    }
+    // callback data of a Bluetooth action
+    public struct BtCBStatus
+    {
+        [MarshalAs(UnmanagedType.U2)]
+        public UInt16 chanIdx;  // channel index
+        [MarshalAs(UnmanagedType.U2)]
+        public UInt16 status;   // points to one of BtConStatus
+    };
+    /// <summary>
     /// This struct is managed only and is never marshalled, so its field layout is free.
     /// </summary>
     public struct BtDevice
