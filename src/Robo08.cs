@@ -267,9 +267,15 @@ namespace Robo08Test
 				StopTransfer();
 			CloseRoboTxDevice(ftHandle);
 			ftHandle = 0;
-			// the extension pages follow the master page
+			// the extension pages follow the master page, which is shown first
+			tbcControllers.SelectedIndex = 0;
 			while(tbcControllers.TabPages.Count > 1)
-				tbcControllers.TabPages[1].Dispose();
+			{
+			TabPage		page = tbcControllers.TabPages[1];
+
+				tbcControllers.TabPages.Remove(page);
+				page.Dispose();
+			}
 			((IfTabPage)tbcControllers.TabPages[0]).SetFtHandle(0);
 			SetMenuState();
 		}

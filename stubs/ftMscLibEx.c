@@ -433,11 +433,19 @@ static void *deviceThread(void *arg)
 	static Event ev[QLEN];
 	struct timespec tick = { 0, 10 * 1000000 };
 	int i, n, called;
+	(void)arg;
 	for (;;)
 	{
 		nanosleep(&tick, NULL);
 		LOCK();
-		if (openHdl && taRun)
+		// ends with the device, so that the program can end (the next open starts it again)
+		if (!openHdl)
+		{
+			threadStarted = 0;
+			UNLOCK();
+			return NULL;
+		}
+		if (taRun)
 			cycle();
 		n = collect(ev);
 		UNLOCK();
@@ -450,8 +458,6 @@ static void *deviceThread(void *arg)
 			UNLOCK();
 		}
 	}
-	(void)arg;
-	return NULL;
 }
 
 // --- ports and device

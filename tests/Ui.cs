@@ -80,6 +80,14 @@ namespace Robo08Test.Tests
 			return (IfTabPage)Get<TabControl>(Main, "tbcControllers").TabPages[idx];
 		}
 
+		// brings the tab of a page to the front, as only a visible button can be clicked
+		public IfTabPage Show(int idx, int tab)
+		{
+			Get<TabControl>(Main, "tbcControllers").SelectedIndex = idx;
+			Page(idx).Controls.OfType<TabControl>().Single().SelectedIndex = tab;
+			return Page(idx);
+		}
+
 		public int PageCount
 		{
 			get { return Get<TabControl>(Main, "tbcControllers").TabPages.Count; }
@@ -111,9 +119,10 @@ namespace Robo08Test.Tests
 			}
 		}
 
-		public void WaitTrace(string line)
+		// the last trace line that starts with prefix
+		public string Last(string prefix)
 		{
-			WaitFor(() => Trace().Contains(line), "trace line '" + line + "'");
+			return Trace().LastOrDefault(l => l.StartsWith(prefix));
 		}
 
 		// --- modal windows
