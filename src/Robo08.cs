@@ -405,7 +405,7 @@ namespace Robo08Test
 			}
 			else
 				errCode = IFRem.RoboTxFwUpdate(ftHandle, path, dlgFwReport);
-			AppendText(string.Format("{0} '{1}': {2}", ((ToolStripMenuItem)sender).Text, path, ErrName(errCode)));
+			AppendText(string.Format("{0} '{1}': {2}", ((ToolStripMenuItem)sender).Text.TrimEnd(' ', '.'), path, ErrName(errCode)));
 		}
 
 		private void mnuRemCmd_Click(object sender, EventArgs e)
