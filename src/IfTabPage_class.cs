@@ -317,9 +317,8 @@ namespace Robo08Test
 
 		private void DoBtSendMsg(BtDevice btd)
 		{
-			// Bit test against 2; a connecting (1) or disconnecting (3) state also sets or clears
-			// this bit as its value does, so 3 passes the check too.
-			if((btd.BtStatus & BT_STAT_CONNECTED) == 0)
+			// The connection state is the low bits (0x07); the listen and read flags lie above it.
+			if((btd.BtStatus & 0x07) != BT_STAT_CONNECTED)
 			{
 				MessageBox.Show("  Please, open first a Bluetooth connection !  \n\n",
 								"Bluetooth - Management - Info",
@@ -737,7 +736,8 @@ namespace Robo08Test
 		//
 		string	btAddStr  = GetBtAddrStr(bsr.BtAddr, 0);
 
-			if(ExistBtAddress(btAddStr))
+			// BtDevices holds BT_DEV_MAX devices; any found beyond them are not listed.
+			if(ExistBtAddress(btAddStr) || BtDeviceCount >= BT_DEV_MAX)
 			{
 				return;
 			}

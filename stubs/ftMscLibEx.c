@@ -80,7 +80,7 @@ typedef void (*AnyCb)(void);
 #define NCHAN		8	// Bluetooth channels 1..8
 #define QLEN		256
 #define MAXFILES	16
-#define MAXBTDEV	20
+#define MAXBTDEV	32
 #define TEXTLEN		256
 
 typedef struct

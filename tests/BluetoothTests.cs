@@ -63,6 +63,13 @@ namespace Robo08Test.Tests
 
 				Ui.Get<Button>(page, "BtClearLog").PerformClick();
 				Assert.Empty(Ui.Get<ListBox>(page, "BtAppLog").Items);
+
+				// more devices in range than the list holds: the first twenty are listed
+				Ui.Env("BT_DEVICES", string.Join(";", Enumerable.Range(1, 21).Select(i => string.Format("D{0}=00:13:7B:00:01:{0:X2}", i))));
+				Ui.Get<Button>(page, "BtScan").PerformClick();
+				Ui.Pump(6000);
+				Ui.WaitFor(() => Ui.Get<Button>(page, "BtConAll").Enabled, "the end of the scan");
+				Assert.Equal(20, Devices(page).Items.Count);
 			}
 		}
 
