@@ -254,8 +254,8 @@ namespace Robo08Test
 			// channel 0.
 			chanIdx = (lvis.SubItems[0].Text.Contains("-")) ? 0 : Convert.ToInt32(lvis.SubItems[0].Text);
 			//
-			if((btdevIdx = GetBtDeviceFromList(lvis.SubItems[2].Text)) == BT_DEV_MAX)
-				return;
+			// Tag holds the device's slot, as in GetSelectedBtDevice; two devices may share a name.
+			btdevIdx = Convert.ToInt32(lvis.Tag);
 			//
 			BtConIdxForm	btform = new BtConIdxForm(btdevIdx, chanIdx);
 

@@ -149,6 +149,17 @@ namespace Robo08Test.Tests
 				Act(page, 0, 0);
 				Assert.True(Logged(page, "ERROR: invalid channel index"));
 				Assert.DoesNotContain(ui.Trace(), l => l.StartsWith("bt connect"));
+
+				// two devices of the same name: the index goes to the chosen one
+				Ui.Env("BT_DEVICES", "ROBO TX=00:13:7B:00:00:02;ROBO TX=00:13:7B:00:00:03");
+				Ui.Get<Button>(page, "BtScan").PerformClick();
+				Ui.WaitFor(() => Ui.Get<Button>(page, "BtConAll").Enabled && Devices(page).Items.Count == 2 && Devices(page).Items[1].SubItems[2].Text == "ROBO TX", "the new scan");
+				Ui.Dialogs(() => Act(page, 1, 11), Ui.Dialog<BtConIdxForm>(form =>
+				{
+					Ui.Get<NumericUpDown>(form, "numConIdx").Value = 5;
+					Ui.Get<Button>(form, "btnSet").PerformClick();
+				}));
+				Assert.Equal(new[] { "1", "5" }, Devices(page).Items.Cast<ListViewItem>().Select(i => i.SubItems[0].Text));
 			}
 		}
 
