@@ -683,16 +683,16 @@ namespace Robo08Test
 		{
 			Robo08.LogTxt("CB ReadBtScanList, status= " + bsr.status);
 
-			switch(bsr.status)
+			switch((BtScanStatus)bsr.status)
 			{
-			case 1:								BtScanStart();
+			case BtScanStatus.SCAN_START:		BtScanStart();
 												break;
-			case 2:								AddBtDevice(bsr);
+			case BtScanStatus.SCAN_RESULT:		AddBtDevice(bsr);
 												break;
-			case 5:								BtScanEnd();
+			case BtScanStatus.SCAN_END:			BtScanEnd();
 												break;
 
-			case 4:								BtScanEnd();
+			case BtScanStatus.SCAN_TIMEOUT:		BtScanEnd();
 												break;
 			}
 			//
@@ -814,7 +814,7 @@ namespace Robo08Test
 									GetBtConStatusStr(status), status));
 
 			// message received
-			if(status == 13)
+			if(status == (int)BtConStatus.BT_MSG_INDICATION)
 			{
 			string	rMsg = GetMsgFromCBData(cbdata);
 
@@ -853,29 +853,29 @@ namespace Robo08Test
 		// ------
 		private string GetBtConStatusStr(int status)
 		{
-			switch(status)
+			switch((BtConStatus)status)
 			{
-			case 0:		return ("Successful");
-			case 1:		return ("WARNING: already connected");
-			case 2:		return ("INFO: connecting already in process");
+			case BtConStatus.BT_SUCCESS:			return ("Successful");
+			case BtConStatus.BT_CON_EXIST:			return ("WARNING: already connected");
+			case BtConStatus.BT_CON_SETUP:			return ("INFO: connecting already in process");
 
-			case 3:		return ("ERROR: Bluetooth is switched off");
-			case 4:		return ("ERROR: no more free Bluetooth channels");
-			case 5:		return ("ERROR: unknown Bluetooth device");
-			case 6:		return ("ERROR: no BT device with such address found");
-			case 7:		return ("ERROR: connection does not exist");
-			case 8:		return ("INFO: disconnecting already in process");
+			case BtConStatus.BT_SWITCHED_OFF:		return ("ERROR: Bluetooth is switched off");
+			case BtConStatus.BT_ALL_CHAN_BUSY:		return ("ERROR: no more free Bluetooth channels");
+			case BtConStatus.BT_NOT_ROBOTX:			return ("ERROR: unknown Bluetooth device");
+			case BtConStatus.BT_CON_TIMEOUT:		return ("ERROR: no BT device with such address found");
+			case BtConStatus.BT_CON_INVALID:		return ("ERROR: connection does not exist");
+			case BtConStatus.BT_CON_RELEASE:		return ("INFO: disconnecting already in process");
 
-			case 9:		return ("WARNING: listener already installed");
-			case 10:	return ("WARNING: receive listener already installed");
+			case BtConStatus.BT_LISTEN_ACTIVE:		return ("WARNING: listener already installed");
+			case BtConStatus.BT_RECEIVE_ACTIVE:		return ("WARNING: receive listener already installed");
 
-			case 11:	return ("INFO: 'CONNECT' indication");
-			case 12:	return ("INFO: 'DISCONNECT' indication");
-			case 13:	return ("INFO: 'MESSAGE' indication");
+			case BtConStatus.BT_CON_INDICATION:		return ("INFO: 'CONNECT' indication");
+			case BtConStatus.BT_DISCON_INDICATION:	return ("INFO: 'DISCONNECT' indication");
+			case BtConStatus.BT_MSG_INDICATION:		return ("INFO: 'MESSAGE' indication");
 
-			case 14:	return ("ERROR: channel is busy");
-			case 15:	return ("ERROR: Bluetooth address is busy");
-			case 16:	return ("WARNING: no listener installed on remote end");
+			case BtConStatus.BT_CHANNEL_BUSY:		return ("ERROR: channel is busy");
+			case BtConStatus.BT_BTADDR_BUSY:		return ("ERROR: Bluetooth address is busy");
+			case BtConStatus.BT_NO_LISTEN_ACTIVE:	return ("WARNING: no listener installed on remote end");
 			}
 			return (string.Format("Invalid status returned (={0})...", status));
 		}
@@ -900,19 +900,19 @@ namespace Robo08Test
 		{
 		string text;
 
-			switch(action)
+			switch((BtScanStatus)action)
 			{
-			// Status 2 (device found) has no entry here, so it falls to default and logs nothing;
+			// SCAN_RESULT (device found) has no entry here, so it falls to default and logs nothing;
 			// AddBtDevice logs per device.
-			case 1:								text = "Started scanning Bluetooth devices";
+			case BtScanStatus.SCAN_START:		text = "Started scanning Bluetooth devices";
 												break;
-			case 5:								text = "Finished scanning Bluetooth devices";
+			case BtScanStatus.SCAN_END:			text = "Finished scanning Bluetooth devices";
 												break;
-			case 0:								text = "ERROR: Scanning Bluetooth devices not possible";
+			case BtScanStatus.SCAN_NOT_POSSIBLE:	text = "ERROR: Scanning Bluetooth devices not possible";
 												break;
-			case 3:								text = "WARNING: Scanning Bluetooth devices is already busy";
+			case BtScanStatus.SCAN_BUSY:		text = "WARNING: Scanning Bluetooth devices is already busy";
 												break;
-			case 4:								text = "ERROR: Timeout by scanning Bluetooth devices";
+			case BtScanStatus.SCAN_TIMEOUT:		text = "ERROR: Timeout by scanning Bluetooth devices";
 												break;
 
 			default:							return;
@@ -1378,9 +1378,8 @@ namespace Robo08Test
 		{
 		uint	errCode = Robo08.IsTransferActiv(ftHandle);
 
-			// 0xE00012A6 is the code checked for a transfer area that is not running; a run cannot
-			// start then.
-			if(errCode == 0xE00012A6)
+			// A run cannot start while the transfer area is not running.
+			if(errCode == (uint)FTERR.FTLIB_ERR_THREAD_NOT_RUNNING)
 			{
 				MessageBox.Show("   TransferArea not running...  \n\n", " ROBO-TX Test - Info - ",
 								MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -1530,7 +1529,7 @@ namespace Robo08Test
 		{
 		uint	errCode = Robo08.IsTransferActiv(ftHandle);
 
-			if(errCode == 0xE00012A6)
+			if(errCode == (uint)FTERR.FTLIB_ERR_THREAD_NOT_RUNNING)
 			{
 				MessageBox.Show("   Warning:\n\n   TransferArea is not running !\n\n",
 								"Info:",
@@ -1580,8 +1579,8 @@ namespace Robo08Test
 		int		resIdx	= Convert.ToInt32((sender as ComboBox).Tag);
 		int		shmId	= Convert.ToInt32(Tag);
 		int		idxCnt	= resIdx % 10;
-		// List item 0 ("Normal") is sent as mode 1 and "Inverted" as 0.
-		int		idxMode	= (CntMode[idxCnt].SelectedIndex == 0) ? 1 : 0;
+		// List item 0 ("Normal") is sent as MODE_NORMAL and "Inverted" as MODE_INV.
+		int		idxMode	= (CntMode[idxCnt].SelectedIndex == 0) ? (int)CNTMODE.MODE_NORMAL : (int)CNTMODE.MODE_INV;
 
 			Robo08.SetCntConfig(ftHandle, shmId, idxCnt, idxMode);
 		}
@@ -1747,7 +1746,7 @@ namespace Robo08Test
 				LogBtAction("Cancel scanning Bluetooth devices ...");
 			}
 			//
-			if(errCode != 0 && errCode != 0xE0004005)
+			if(errCode != 0 && errCode != (uint)FTERR.FTLIB_BT_CON_WAIT_BUSY)
 				LogFtLibErr(errCode);
 		}
 
