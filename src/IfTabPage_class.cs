@@ -429,14 +429,14 @@ namespace Robo08Test
 			//
 			switch(actionId)
 			{
-			case 2:		DoBtConnect(btd); 					break;		
-			case 3:		DoBtDisconnect(btd);				break;
-			case 4:		DoBtSendMsg(btd);					break;
-			case 5:		DoBtReadMsg(btd);					break;
-			case 6:		DoBtNoReadMsg(btd);					break;
-			case 9:		DoBtGetStatus(btd);					break;
-			case 7:		DoBtListener(btd);					break;
-			case 8:		DoBtNoListen(btd);					break;
+			case BtAction.BT_CONNECT:		DoBtConnect(btd); 					break;		
+			case BtAction.BT_DISCONNECT:	DoBtDisconnect(btd);				break;
+			case BtAction.BT_SEND:			DoBtSendMsg(btd);					break;
+			case BtAction.BT_READ:			DoBtReadMsg(btd);					break;
+			case BtAction.BT_READ_OFF:		DoBtNoReadMsg(btd);					break;
+			case BtAction.BT_STATUS:		DoBtGetStatus(btd);					break;
+			case BtAction.BT_LISTEN_ON:		DoBtListener(btd);					break;
+			case BtAction.BT_LISTEN_OFF:	DoBtNoListen(btd);					break;
 			}
 		}
 
@@ -591,8 +591,8 @@ namespace Robo08Test
 
 		private void LogConnect(int status, BtDevice btd)
 		{
-		// Any status other than connected is logged as "disconnect"; BtAllAction passes action ids
-		// 2/3, which line up with these states.
+		// Any status other than connected is logged as "disconnect"; BtAllAction passes
+		// BT_CONNECT/BT_DISCONNECT, whose values line up with these states.
 		string	flag   = (status == BT_STAT_CONNECTED) ? "connect" : "disconnect";
 
 			LogBtAction( string.Format("({0}) {1} to {2} ({3})", 
@@ -624,19 +624,18 @@ namespace Robo08Test
 		// Event entry for Bluetooth Connection (Status) handling
 		private void cbConnectBtAddr(ref BtCBStatus data)
 		{
-			// The number passed is the action id (2 connect) that GetActionInfoStr turns into log
-			// text.
-			BtStatusEvt(2, data);
+			// The action id passed is the one that GetActionInfoStr turns into log text.
+			BtStatusEvt(BtAction.BT_CONNECT, data);
 		}
 
 		private void cbDisconBtAddr(ref BtCBStatus data)
 		{
-			BtStatusEvt(3, data);
+			BtStatusEvt(BtAction.BT_DISCONNECT, data);
 		}
 
 		private void cbSendBtMsg(ref BtCBStatus data)
 		{
-			BtStatusEvt(4, data);
+			BtStatusEvt(BtAction.BT_SEND, data);
 		}
 
 		// Event entry for Bluetooth Message handling
@@ -647,17 +646,17 @@ namespace Robo08Test
 
 		private void cbListenBtAddr(ref BtCBStatus data)
 		{
-			BtStatusEvt(7, data);
+			BtStatusEvt(BtAction.BT_LISTEN_ON, data);
 		}
 
 		private void cbCancelBtListen(ref BtCBStatus data)
 		{
-			BtStatusEvt(8, data);
+			BtStatusEvt(BtAction.BT_LISTEN_OFF, data);
 		}
 
 		private void cbCancelReceiveBt(ref BtCBStatus data)
 		{
-			BtStatusEvt(6, data);
+			BtStatusEvt(BtAction.BT_READ_OFF, data);
 		}
 
 		// Bluetooth 'Scan' event action
@@ -810,7 +809,7 @@ namespace Robo08Test
 			int	status = cbdata.status;
 
 			LogBtAction(string.Format("({0}) {1}: {2} (status= {3})",
-									chanIdx, GetActionInfoStr(5),
+									chanIdx, GetActionInfoStr(BtAction.BT_READ),
 									GetBtConStatusStr(status), status));
 
 			// message received
@@ -818,7 +817,7 @@ namespace Robo08Test
 			{
 			string	rMsg = GetMsgFromCBData(cbdata);
 
-				LogBtAction(string.Format("({0}) {1}: Message: [{2}]", chanIdx, GetActionInfoStr(5), rMsg));
+				LogBtAction(string.Format("({0}) {1}: Message: [{2}]", chanIdx, GetActionInfoStr(BtAction.BT_READ), rMsg));
 			}
 			//
 			SetActBtStatus(idx, chanIdx);		// get actual status ...
@@ -884,13 +883,13 @@ namespace Robo08Test
 		{
 			switch(action)
 			{
-			case 2:			return "CONNECT";
-			case 3:			return "DISCONNECT";
-			case 4:			return "SEND Message";
-			case 5:			return "READ Listener";
-			case 7:			return "LISTEN";
-			case 8:			return "CANCEL Listen";
-			case 6:			return "CANCEL Read";
+			case BtAction.BT_CONNECT:		return "CONNECT";
+			case BtAction.BT_DISCONNECT:	return "DISCONNECT";
+			case BtAction.BT_SEND:			return "SEND Message";
+			case BtAction.BT_READ:			return "READ Listener";
+			case BtAction.BT_LISTEN_ON:		return "LISTEN";
+			case BtAction.BT_LISTEN_OFF:	return "CANCEL Listen";
+			case BtAction.BT_READ_OFF:		return "CANCEL Read";
 			}
 			return "";
 		}
@@ -1762,7 +1761,7 @@ namespace Robo08Test
 
 			BtDevice	btd = BtDevices[idx];
 
-				if(action == 2)
+				if(action == BtAction.BT_CONNECT)
 				{
 					errCode = BtApp.ConnectBtAddr(ftHandle, (uint)btd.chanIdx, btd.BtAddr, dlgBtConnect);
 				}
