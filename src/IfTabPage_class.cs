@@ -72,20 +72,20 @@ namespace Robo08Test
 
 		// Motor Tab ---------------------
 		//
-		private IfRbtnMotorOn []		MotorOn				= new IfRbtnMotorOn[4];
-		private IfRbtnPwmOn []			PwmOn				= new IfRbtnPwmOn[4];
-		private IfGbxOutGroup []		GbxOutGroup			= new IfGbxOutGroup[4];
-		private IfGbxOutMotor []		GbxOutMotor			= new IfGbxOutMotor[4];
-		private IfGbxOutPwm []			GbxOutPwm			= new IfGbxOutPwm[4];
+		private IfRbtnMotorOn []		MotorOn				= new IfRbtnMotorOn[IZ_MOTOR];
+		private IfRbtnPwmOn []			PwmOn				= new IfRbtnPwmOn[IZ_MOTOR];
+		private IfGbxOutGroup []		GbxOutGroup			= new IfGbxOutGroup[IZ_MOTOR];
+		private IfGbxOutMotor []		GbxOutMotor			= new IfGbxOutMotor[IZ_MOTOR];
+		private IfGbxOutPwm []			GbxOutPwm			= new IfGbxOutPwm[IZ_MOTOR];
 		//
-		private IfTbxDutyMotor []		MotorDuty			= new IfTbxDutyMotor[4];
-		private IfTrackBarMotor []		MotorTrack			= new IfTrackBarMotor[4];
-		private IfCbxMotorBrake []		MotorBrake			= new IfCbxMotorBrake[4];
-		private IfCbxMotorStop []		MotorStop			= new IfCbxMotorStop[4];
-		private IfBtnTrackSet []		TrackSet			= new IfBtnTrackSet[4];
+		private IfTbxDutyMotor []		MotorDuty			= new IfTbxDutyMotor[IZ_MOTOR];
+		private IfTrackBarMotor []		MotorTrack			= new IfTrackBarMotor[IZ_MOTOR];
+		private IfCbxMotorBrake []		MotorBrake			= new IfCbxMotorBrake[IZ_MOTOR];
+		private IfCbxMotorStop []		MotorStop			= new IfCbxMotorStop[IZ_MOTOR];
+		private IfBtnTrackSet []		TrackSet			= new IfBtnTrackSet[IZ_MOTOR];
 		//
-		private IfTrackBarOut []		OutTrack			= new IfTrackBarOut[8];
-		private IfTbxDutyOut []			OutDuty				= new IfTbxDutyOut[8];
+		private IfTrackBarOut []		OutTrack			= new IfTrackBarOut[IZ_OUTPUTS];
+		private IfTbxDutyOut []			OutDuty				= new IfTbxDutyOut[IZ_OUTPUTS];
 
 		// Synchronize Motor ---------------------
 		//
@@ -93,8 +93,8 @@ namespace Robo08Test
 		private int						SyncMasterId		= SYNCSTOP;
 		private int						SyncSlaveId			= SYNCSTOP;
 		//
-		private IfRbtnSync []			MtrM				= new IfRbtnSync[4];
-		private IfRbtnSync []			MtrS				= new IfRbtnSync[4];
+		private IfRbtnSync []			MtrM				= new IfRbtnSync[IZ_MOTOR];
+		private IfRbtnSync []			MtrS				= new IfRbtnSync[IZ_MOTOR];
 
 		private IfBtnSync				SyncStart;
 		private IfBtnSync				SyncStop;
@@ -110,15 +110,15 @@ namespace Robo08Test
 
 		// Uinversal I/Os Tab ---------------------
 		//
-		private IfTbxUni []				UniIo				= new IfTbxUni[8];
-		private IfCbxMode []			UniModeVal			= new IfCbxMode[8];
+		private IfTbxUni []				UniIo				= new IfTbxUni[IZ_UNI_IO];
+		private IfCbxMode []			UniModeVal			= new IfCbxMode[IZ_UNI_IO];
 
 		// Counter Data ---------------------
 		//
-		private IfTbxCntEdge []			CntEdge				= new IfTbxCntEdge[4];
-		private IfTbxCounter []			CntVal				= new IfTbxCounter[4];
-		private IfBtnCntReset []		CntReset			= new IfBtnCntReset[4];
-		private IfCbxCntMode []			CntMode				= new IfCbxCntMode[4];
+		private IfTbxCntEdge []			CntEdge				= new IfTbxCntEdge[IZ_COUNTER];
+		private IfTbxCounter []			CntVal				= new IfTbxCounter[IZ_COUNTER];
+		private IfBtnCntReset []		CntReset			= new IfBtnCntReset[IZ_COUNTER];
+		private IfCbxCntMode []			CntMode				= new IfCbxCntMode[IZ_COUNTER];
 		//
 		private IfTbxPulseCnt			PulseCnt;
 		private IfLbSync				CntM;
@@ -988,13 +988,13 @@ namespace Robo08Test
 
 			// setze oberen PWM-Kanal
 			Robo08.SetOutputValues(ftHandle, shmId, idxOut, 
-					OutTrack[idxOut].Value * DISPL_MSG_LEN_MAX);
+					OutTrack[idxOut].Value * 64);
 
 			idxOut++;
 
 			// setze unteren PWM-Kanal
 			Robo08.SetOutputValues(ftHandle, shmId, idxOut, 
-					OutTrack[idxOut].Value * DISPL_MSG_LEN_MAX);
+					OutTrack[idxOut].Value * 64);
 		}
 
 		// Check 'Motor On' to activate Motor, Setze aktives Motor-Config
@@ -1060,11 +1060,11 @@ namespace Robo08Test
 			if(ftHandle == 0)		// no connection
 				return;
 			// Accepts idxOut 8, but OutTrack has only 8 slots (0..7).
-			if(idxOut < 0 || idxOut > 8)
+			if(idxOut < 0 || idxOut > IZ_OUTPUTS)
 				return;
 			if(MotorSyncFlag)
 				return;
-			Robo08.SetOutputValues(ftHandle, shmId, idxOut, OutTrack[idxOut].Value * DISPL_MSG_LEN_MAX);
+			Robo08.SetOutputValues(ftHandle, shmId, idxOut, OutTrack[idxOut].Value * 64);
 		}
 
 		// IO-Control-Events, Changed Motor-Duty -> Set Controller Outputs
@@ -1168,7 +1168,7 @@ namespace Robo08Test
 		IfGbxMtrAusw		gbxMtrMaster = new IfGbxMtrAusw(80, 15);
 		int			i, x;
 		//
-			for(i = 0, x = 0; i < 4; i++)
+			for(i = 0, x = 0; i < IZ_MOTOR; i++)
 			{
 				MtrM[i] = new IfRbtnSync(i, 14+x, 10, string.Format("M{0}", i+1), false);
 				MtrM[i].CheckedChanged += new EventHandler(MtrM_CheckedChanged);
@@ -1180,7 +1180,7 @@ namespace Robo08Test
 			SyncSlave.CheckedChanged += new EventHandler(SyncSlave_CheckedChanged);
 			//
 			gbxMtrSlave = new IfGbxMtrAusw(80, 45);
-			for(i = 0, x = 0; i < 4; i++)
+			for(i = 0, x = 0; i < IZ_MOTOR; i++)
 			{
 				MtrS[i] = new IfRbtnSync(i, 14 + x, 10, string.Format("M{0}", i+1), false);
 				MtrS[i].CheckedChanged += new EventHandler(MtrS_CheckedChanged);
@@ -1202,7 +1202,7 @@ namespace Robo08Test
 			DirCW = new IfRbtnSync(30, 204, 24, "CW", true);
 			DirCCW = new IfRbtnSync(31, 259, 24, "CCW", true);
 			// The arguments only name the box; its position is fixed inside IfTbxDutySync.
-			DutySync = new IfTbxDutySync(BT_DEV_MAX, BT_DEV_MAX);
+			DutySync = new IfTbxDutySync(20, 20);
 			DutySync.Validated += new EventHandler(DutySync_Validated);
 			SyncTrack  = new IfTrackBarSync(shmId);
 			SyncTrack.ValueChanged += new EventHandler(SyncTrack_ValueChanged);
@@ -1822,12 +1822,11 @@ namespace Robo08Test
 		IfGbxIFInfo	gbvInfo = new IfGbxIFInfo("  ROBO TX Controller Info  ");
 		//
 			Hostname  = new IfTbxHostname(shmId, 95, 27);
-			// The fourth argument is the height (20), passed as BT_DEV_MAX.
-			BtAddress = new IfTbxRdOnly(330, 27, 100, BT_DEV_MAX);
-			Hardware  = new IfTbxRdOnly(814, 27, 17, BT_DEV_MAX);
-			RoboDll   = new IfTbxRdOnly(745, 27, 27, BT_DEV_MAX);
-			Firmware  = new IfTbxRdOnly(660, 27, 40, BT_DEV_MAX);
-			SerialNo  = new IfTbxRdOnly(510, 27, 70, BT_DEV_MAX);
+			BtAddress = new IfTbxRdOnly(330, 27, 100, 20);
+			Hardware  = new IfTbxRdOnly(814, 27, 17, 20);
+			RoboDll   = new IfTbxRdOnly(745, 27, 27, 20);
+			Firmware  = new IfTbxRdOnly(660, 27, 40, 20);
+			SerialNo  = new IfTbxRdOnly(510, 27, 70, 20);
 			btnSet    = new IfBtnSetInfo(shmId, 210, 25);
 			btnSet.Click += new EventHandler(SetHostname_Click);
 			//
@@ -1993,7 +1992,7 @@ namespace Robo08Test
 				//
 				OutTrack[idx]   = new IfTrackBarOut(outTag+idx, 25, 10);
 				OutTrack[idx].ValueChanged += new EventHandler(ChangeOutDuty);
-				OutDuty[idx]    = new IfTbxDutyOut(outTag+idx, 165, BT_DEV_MAX);
+				OutDuty[idx]    = new IfTbxDutyOut(outTag+idx, 165, 20);
 				//
 				GbxOutPwm[i].Controls.Add(OutTrack[idx]);
 				GbxOutPwm[i].Controls.Add(OutDuty[idx]);
@@ -2001,7 +2000,7 @@ namespace Robo08Test
 				//
 				OutTrack[idx]   = new IfTrackBarOut(outTag+idx, 210, 10);
 				OutTrack[idx].ValueChanged += new EventHandler(ChangeOutDuty);
-				OutDuty[idx]    = new IfTbxDutyOut(outTag+idx, 350, BT_DEV_MAX);
+				OutDuty[idx]    = new IfTbxDutyOut(outTag+idx, 350, 20);
 				//
 				GbxOutPwm[i].Controls.Add(OutTrack[idx]);
 				GbxOutPwm[i].Controls.Add(OutDuty[idx]);

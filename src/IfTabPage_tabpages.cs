@@ -279,7 +279,7 @@ namespace Robo08Test
             this.TabIndex = 0;
             this.TickFrequency = 16;
             // Starts at the centre, i.e. zero duty.
-            this.Value = 512;
+            this.Value = MAX_DUTY;
             this.Tag = tag;
         }
     }
@@ -498,7 +498,7 @@ namespace Robo08Test
             this.LargeChange = 8;
             this.Location = new Point(13, 45);
             // Range 0..512 matches the motor duty maximum, with no split around a centre.
-            this.Maximum = 512;
+            this.Maximum = MAX_DUTY;
             this.Name = "trackBarSync";
             this.Size = new System.Drawing.Size(297, 32);
             this.SmallChange = 8;
@@ -626,7 +626,7 @@ namespace Robo08Test
             this.TabStop = false;
             this.Text = " Counter ";
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < IZ_COUNTER; i++)
             {
                 string txt = string.Format("Counter {0} :", i+1);
                 this.Controls.Add(new IfLbCounter(txt, 30, 60+i*40));
@@ -832,8 +832,7 @@ namespace Robo08Test
         public IfTbxHostname(int shmId, int x, int y)
         {
             this.BackColor = System.Drawing.SystemColors.Window;
-            // 16 matches HOSTNAME_LEN.
-            this.MaxLength = 16;
+            this.MaxLength = HOSTNAME_LEN;
             this.Location = new Point(x, y);
             this.Name = string.Format("tbx_Hostname_{0}_{1}", x, y);
             this.ReadOnly = false;
