@@ -59,13 +59,13 @@ namespace Robo08Test
 
 
 		/// <summary>
-		/// The hostname buffer is sized with BTADDR_LEN, giving 17 characters of room for a 16
-		/// character name plus terminator.
+		/// One extra slot beyond HOSTNAME_LEN holds the terminator, so a full 16 character name
+		/// fits.
 		/// </summary>
 		public static string GetIFHostname (uint fthdl, int shmId)
 		{
-			StringBuilder sb = new StringBuilder (null, BTADDR_LEN);
-			if (IF08Hostname(fthdl, shmId, sb, BTADDR_LEN) != 0)
+			StringBuilder sb = new StringBuilder (null, HOSTNAME_LEN +1);
+			if (IF08Hostname(fthdl, shmId, sb, HOSTNAME_LEN +1) != 0)
 				return sb.ToString();
 			else
 				return null;
