@@ -43,8 +43,8 @@ namespace Robo08Test
 			SelectedPortIdx = portIdx;
 			// The radio buttons are set before the CheckedChanged handler is attached, so building
 			// the dialog does not trigger a port rescan.
-			rbtnUSB.Checked = (portType == 0) ? true : false;
-			rbtnBt.Checked = (portType == 1) ? true : false;
+			rbtnUSB.Checked = (portType == 0);
+			rbtnBt.Checked = (portType == 1);
 			// show dialog; a restriction switched off above has listed its own scan already
 			cbBoxPorts.Items.Clear();
 			ShowPorts ();

@@ -244,7 +244,6 @@ namespace Robo08Test
 		// Reads SelectedItems[0] before clearing the selection; this needs one selected row, which
 		// the context menu guarantees by cancelling when nothing is selected.
 		ListViewItem	lvis	= LvBtDevice.SelectedItems[0];
-		int				idx		= LvBtDevice.SelectedIndices[0];
 		int				chanIdx;
 		int				btdevIdx;
 
@@ -828,7 +827,7 @@ namespace Robo08Test
 		{
 			// Only msglen characters of the buffer are used; msglen must not exceed the buffer
 			// length or the string constructor throws.
-			return new string(cbdata.msg, 0, (int)cbdata.msglen);
+			return new string(cbdata.msg, 0, cbdata.msglen);
 		}
 
 		// Bluetooth Address to Hex-String
@@ -1076,7 +1075,7 @@ namespace Robo08Test
 		// output.
 		int		idxShm		= trkIdx / 10;
 		int		idxMotor	= trkIdx % 10;
-		int		defValue	= Convert.ToInt32((sender as TrackBar).Value);
+		int		defValue	= (sender as TrackBar).Value;
 
 			// The displayed duty updates even when the motor is off or stopped; only the send is
 			// skipped.
@@ -1104,7 +1103,7 @@ namespace Robo08Test
 		int		trkIdx  = Convert.ToInt32((sender as TrackBar).Tag);
 		int		idxShm	= trkIdx / 10;
 		int		idxOut  = trkIdx % 10;
-		int		defValue= Convert.ToInt32((sender as TrackBar).Value);
+		int		defValue= (sender as TrackBar).Value;
 		// Outputs come in pairs per motor, so output 5 belongs to motor 2 (index 2); a motor in
 		// Motor mode ignores its output tracks.
 		int		idxMotor= idxOut / IZ_CHANNEL;
@@ -1305,9 +1304,6 @@ namespace Robo08Test
 				PBarSync.Style = ProgressBarStyle.Blocks;
 				Robo08.StopAllMotorExCmd(ftHandle, shmId);
 				//
-				int		masterIdx = GetMotorMasterIdx();
-				int		slaveIdx  = GetMotorSlaveIdx();
-				//
 				MotorSyncFlag = false;
 			}
 		}
@@ -1315,7 +1311,7 @@ namespace Robo08Test
 		// ---------------------------------------------------------------------------
 		private void SyncTrack_ValueChanged(object sender, EventArgs e)
 		{
-		int		value	= Convert.ToInt32((sender as TrackBar).Value);
+		int		value	= (sender as TrackBar).Value;
 
 			DutySync.Text = Convert.ToString(value);
 			// The duty is only sent live while a run is active; otherwise it waits for Start.
@@ -1427,7 +1423,7 @@ namespace Robo08Test
 
 		private void SyncCntReset_Click(object sender, EventArgs e)
 		{
-		int		shmId = Convert.ToInt32((sender as Button).Tag);;
+		int		shmId = Convert.ToInt32((sender as Button).Tag);
 		int		masterIdx = GetMotorMasterIdx();
 		int		slaveIdx  = GetMotorSlaveIdx();
 

@@ -1051,7 +1051,7 @@ namespace Robo08Test
         public LbBtText(int x, int y, string lbText, bool bold)
         {
             this.AutoSize = true;
-            this.Font = new System.Drawing.Font("Tahoma", 8.25F, (FontStyle)(bold ? FontStyle.Bold : FontStyle.Regular), GraphicsUnit.Point, ((byte)(0)));
+            this.Font = new System.Drawing.Font("Tahoma", 8.25F, bold ? FontStyle.Bold : FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
             this.Location = new Point(x, y);
             this.Name = string.Format("lb_{0}_{1}", x, y);
             this.Text = lbText;
