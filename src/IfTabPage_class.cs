@@ -546,7 +546,7 @@ namespace Robo08Test
 		// plain connected state for green. Example: status 10 gives 10 & 3 = 2, green; status 1
 		// gives pale yellow.
 		Color	backColor = ((BtDevices[idx].BtStatus & 0x1F) == 0) ? ColorInactive :
-							((BtDevices[idx].BtStatus & BT_STAT_DISCONNECTING) == BT_STAT_CONNECTED) ? ColorConnected : ColorActivated;
+							((BtDevices[idx].BtStatus & 0x03) == BT_STAT_CONNECTED) ? ColorConnected : ColorActivated;
 			//
 			for(int i = 0; i < lvi.SubItems.Count; i++)
 				lvi.SubItems[i].BackColor = backColor;
@@ -1571,9 +1571,9 @@ namespace Robo08Test
 		// ----------------------
 		private void CntMode_Changed(object sender, EventArgs e)
 		{
-		int		resIdx	= Convert.ToInt32((sender as ComboBox).Tag);
+		int		modeIdx	= Convert.ToInt32((sender as ComboBox).Tag);
 		int		shmId	= Convert.ToInt32(Tag);
-		int		idxCnt	= resIdx % 10;
+		int		idxCnt	= modeIdx % 10;
 		// List item 0 ("Normal") is sent as MODE_NORMAL and "Inverted" as MODE_INV.
 		int		idxMode	= (CntMode[idxCnt].SelectedIndex == 0) ? (int)CNTMODE.MODE_NORMAL : (int)CNTMODE.MODE_INV;
 

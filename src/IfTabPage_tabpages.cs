@@ -1019,10 +1019,9 @@ namespace Robo08Test
     public class IfBtnBtScan : Button
     {
         /// <summary>
-        /// The parameter named shmId is stored as Tag and read as the scan action: 0 starts, 1
-        /// cancels.
+        /// The action is stored as Tag and read by BtScan_Click: 0 starts, 1 cancels.
         /// </summary>
-        public IfBtnBtScan(int shmId, string text, int x, int y)
+        public IfBtnBtScan(int action, string text, int x, int y)
         {
             this.BackColor = System.Drawing.SystemColors.ButtonFace;
             this.Location = new Point(x, y);
@@ -1030,7 +1029,7 @@ namespace Robo08Test
             this.Size = new System.Drawing.Size(150, 23);
             this.Text = text;
             this.UseVisualStyleBackColor = false;
-            this.Tag = shmId;
+            this.Tag = action;
         }
     }
     public class IfBtnBtAction : Button
