@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Robo08Test.Tests
 {
-	// job 10: the Bluetooth API tab of the master page
+	// the Bluetooth API tab of the master page
 	public class BluetoothTests
 	{
 		private static IfTabPage Open(Ui ui, bool transfer)

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Robo08Test.Tests
 {
-	// jobs 1 to 4: start, connection settings, connect / disconnect with the transfer area, name
+	// start, connection settings, connect / disconnect with the transfer area, name
 	public class ConnectionTests
 	{
 		[Fact]

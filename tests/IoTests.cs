@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Robo08Test.Tests
 {
-	// jobs 5 to 9: inputs, counters, display, motor / PWM outputs and motor control of a page
+	// inputs, counters, display, motor / PWM outputs and motor control of a page
 	public class IoTests
 	{
 		private static int Number(TextBox box)

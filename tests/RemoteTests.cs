@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Robo08Test.Tests
 {
-	// job 11: remote control and the trap statistic through the main window's menu
+	// remote control and the trap statistic through the main window's menu
 	public class RemoteTests
 	{
 		// a folder of its own: Mono's file dialog can hang making thumbnails of images beside the files
